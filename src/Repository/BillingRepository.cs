@@ -88,7 +88,7 @@ namespace WeighbridgeModule.Repository
                 var price = allPrices[i];
 
                 // skip mismatching customer, or if specified customer class doesn't match
-                if (type == BillingInfoSource.Generic && price.CustomerNumber != ticket.CustomerNumber)
+                if (type == BillingInfoSource.Customer && price.CustomerNumber != ticket.CustomerNumber)
                     continue;
                 // A "*" customer class matches any ticket class. This comparison is case
                 // sensitive, unlike the ones in PriceSuitsTicket.

@@ -1,0 +1,7 @@
+namespace WeighbridgeModule.Model
+{
+    public class Branch
+    {
+        public string Code { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using SQLite;
+
+namespace WeighbridgeModule.Model
+{
+    public class ServiceType
+    {
+        [PrimaryKey]
+        public string Code { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace WeighbridgeModule.Model
+{
+    public class Suburb
+    {
+        public string Name { get; set; }
+
+        public string State { get; set; }
+
+        public string PostCode { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace WeighbridgeModule.Model
+{
+    public class TermsCode
+    {
+        public string Code { get; set; }
+    }
+}
