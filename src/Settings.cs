@@ -8,5 +8,8 @@ namespace WeighbridgeModule
 
         /// <summary>Choosing a customer also fills the ticket's suburb from its address.</summary>
         public bool AutoFillSuburbUsingCustomerAddress { get; set; }
+
+        /// <summary>Every ticket must name its hauler (the source or destination).</summary>
+        public bool SourceDestinationMandatory { get; set; }
     }
 }
