@@ -17,10 +17,21 @@ namespace WeighbridgeModule
         }
 
         /// <summary>
+        /// The customer that the last lookup gave, which the editor then fills with credit info.
+        /// </summary>
+        public Customer LastFound { get; private set; }
+
+        /// <summary>
         /// The COD numbers give the built-in COD customer; with onServer the server's answer is
         /// cached. Null when the customer is unknown.
         /// </summary>
         public Customer FindCustomer(string customerNumberText, bool onServer)
+        {
+            LastFound = Find(customerNumberText, onServer);
+            return LastFound;
+        }
+
+        Customer Find(string customerNumberText, bool onServer)
         {
             decimal number;
             if (!decimal.TryParse(customerNumberText, out number))

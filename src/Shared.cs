@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 
 namespace WeighbridgeModule
 {
@@ -9,6 +10,12 @@ namespace WeighbridgeModule
             while (ex.InnerException != null)
                 ex = ex.InnerException;
             return ex;
+        }
+
+        /// <summary>Shows the text, or the fallback when the text is empty.</summary>
+        public static void SetLabelText(Label label, string text, string fallbackText)
+        {
+            label.Text = string.IsNullOrEmpty(text) ? fallbackText : text;
         }
     }
 }

@@ -9,8 +9,6 @@ namespace RMSLib.AppData
     {
         public List<ValidationResultItem> Items { get; } = new List<ValidationResultItem>();
 
-        public bool HasError { get { return Items.Any(x => x.ResultType == ValidationResultType.Error); } }
-
         public void Add(string fieldName, ValidationResultType resultType, string errorMessage)
         {
             Items.Add(new ValidationResultItem(fieldName, resultType, errorMessage));

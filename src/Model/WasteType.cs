@@ -20,5 +20,8 @@ namespace WeighbridgeModule.Model
         public string Description { get; set; }
 
         public string SpecialInstructions { get; set; }
+
+        /// <summary>Questions the operator must answer for this waste type, one a line.</summary>
+        public string Questions { get; set; }
     }
 }

@@ -60,12 +60,12 @@ namespace WeighbridgeModule.TicketEditorViews
 
             // Only a ticket with status Empty gets a customer price and suburb picked
             // automatically. Tickets already in progress keep what they hold.
-            if (this.ViewModel.Ticket.Status == EntryStatus.Empty)
+            if (this.ViewModel.Ticket.Status == TicketStatus.Empty)
             {
                 if (m_customer != null)
                 {
                     var matchingPrices = BillingRepository.GetAllBillingInfo().FindAll(
-                        x => x.Source == BillingSource.Customer && x.CustomerNumber == m_customer.CustomerNumber);
+                        x => x.Source == BillingInfoSource.Customer && x.CustomerNumber == m_customer.CustomerNumber);
 
                     if (matchingPrices != null)
                     {

@@ -19,8 +19,6 @@ namespace WeighbridgeModule.ViewModel
 
         public enum PurchaseOrderNumberSource { Manual, Booking }
 
-        Customer m_customer;
-
         public TicketViewModel(Session session, Ticket ticket)
         {
             Session = session;
@@ -101,13 +99,17 @@ namespace WeighbridgeModule.ViewModel
             get { return SessionRepository.GetContainerTypes().Any(x => x.IsValid && string.Equals(x.Code, Ticket.ContainerType, StringComparison.InvariantCultureIgnoreCase)); }
         }
 
+        /// <summary>
+        /// A cached waste type of the ticket's code, unit and service function; a booking's
+        /// ticket needs the code only.
+        /// </summary>
         bool IsWasteTypeValid
         {
             get
             {
-                return SessionRepository.GetWasteTypes().Any(x => x.ServiceFunction == Ticket.ServiceFunction
-                    && string.Equals(x.Code, Ticket.WasteType, StringComparison.InvariantCultureIgnoreCase)
-                    && string.Equals(x.Uom ?? "", Ticket.BillingUnit ?? "", StringComparison.InvariantCultureIgnoreCase));
+                return SessionRepository.GetWasteTypes().Any(x => string.Equals(x.Code, Ticket.WasteType, StringComparison.InvariantCultureIgnoreCase)
+                    && (Ticket.LinkedToExistingBooking || (x.ServiceFunction == Ticket.ServiceFunction
+                        && string.Equals(x.Uom ?? "", Ticket.BillingUnit ?? "", StringComparison.InvariantCultureIgnoreCase))));
             }
         }
 
@@ -150,7 +152,6 @@ namespace WeighbridgeModule.ViewModel
                 Ticket.CustomerNumber = customer.CustomerNumber;
             else if (decimal.TryParse(customerNumberText, out number))
                 Ticket.CustomerNumber = number;
-            m_customer = customer;
             Ticket.CustomerName = customer?.Name;
             Ticket.CustomerClass = customer?.Class;
             Ticket.CustomerAddress = customer?.GetFormattedAddress();
@@ -209,7 +210,7 @@ namespace WeighbridgeModule.ViewModel
         {
             var result = new List<Vendor>() { new Vendor() { Classification = VendorClassification.TipSite, Id = Program.InstallationSettings.SiteNumber, Name = "Not specified", Active = true } };
             result.AddRange(Session.Vendors.Where(x => x.Classification == VendorClassification.SubLocation
-                && (x.WasteTypes ?? "").Split(',').Contains(Ticket.WasteType ?? "", StringComparer.InvariantCultureIgnoreCase)));
+                && (x.WasteTypes ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Contains(Ticket.WasteType, StringComparer.InvariantCultureIgnoreCase)));
             return result;
         }
 
@@ -267,8 +268,8 @@ namespace WeighbridgeModule.ViewModel
         }
 
         /// <summary>
-        /// Saving needs a known customer, a valid container and waste type, a required PO number
-        /// and a mandatory hauler; completing needs the credit limit kept, a suburb and a
+        /// Saving needs a known customer, a required PO number and a mandatory hauler; completing
+        /// needs the credit limit kept, a valid container and waste type, a suburb and a
         /// sub-location that takes the waste type.
         /// </summary>
         public void Validate()
@@ -278,17 +279,14 @@ namespace WeighbridgeModule.ViewModel
 
             if (!Customer.IsCODCustomer(Ticket.CustomerNumber) && string.IsNullOrEmpty(Ticket.CustomerName))
                 saving.Add("CustomerNumber", ValidationResultType.Error, "The customer is unknown.");
-            if (!IsContainerTypeValid)
-                saving.Add("ContainerType", ValidationResultType.Error, "The container type is not valid.");
-            if (!IsWasteTypeValid)
-                saving.Add("WasteType", ValidationResultType.Error, "The waste type is not valid.");
             if (PONumberRequired && string.IsNullOrWhiteSpace(Ticket.PONumber))
                 saving.Add("PONumber", ValidationResultType.Error, "The PO number is required.");
             if (SourceDestinationMandatory && Ticket.HaulerNumber == 0)
                 saving.Add("HaulerNumber", ValidationResultType.Error, "The hauler number is required.");
 
-            var customer = m_customer;
-            if (customer != null && customer.CreditLimit > 0)
+            // The credit info is fetched into the customer that the editor looked up last.
+            var customer = Session.Customers.LastFound;
+            if (customer != null && customer.CustomerNumber == Ticket.CustomerNumber && customer.CreditLimit > 0)
             {
                 if (customer.Balance > customer.CreditLimit)
                     completing.Add("CreditLimit", ValidationResultType.Error,
@@ -297,6 +295,10 @@ namespace WeighbridgeModule.ViewModel
                     completing.Add("CreditLimit", ValidationResultType.Warning,
                         string.Format("This ticket's charge takes the customer's balance {0:0.00} past the credit limit {1:0.00}.", customer.Balance, customer.CreditLimit));
             }
+            if (!IsContainerTypeValid)
+                completing.Add("ContainerType", ValidationResultType.Error, "The container type is not valid.");
+            if (!IsWasteTypeValid)
+                completing.Add("WasteType", ValidationResultType.Error, "The waste type is not valid.");
             if (string.IsNullOrWhiteSpace(Ticket.SuburbName))
                 completing.Add("SuburbName", ValidationResultType.Error, "The suburb is not specified.");
             if (!GetMatchedSubLocations().Any(x => x.Id.IsSame(Ticket.SubLocationId)))

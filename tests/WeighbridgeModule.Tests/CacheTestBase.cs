@@ -21,7 +21,7 @@ namespace WeighbridgeModule.Tests
             SQLiteDb.Open();
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             SQLiteDb.Conn.Close();
             Directory.Delete(Program.AppDataPath, true);

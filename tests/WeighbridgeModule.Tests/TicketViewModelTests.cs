@@ -24,27 +24,30 @@ namespace WeighbridgeModule.Tests
         }
 
         [Fact]
-        public void Validate_ChecksTheCreditLimitWithThisTicketsCharge()
+        public void Validate_ChecksTheCreditLimitOfTheLookedUpCustomerWithThisTicketsCharge()
         {
+            SessionTests.WriteServerData(new List<Customer>() { new Customer() { CustomerNumber = 500, Name = "Acme", CreditLimit = 1000, Balance = 900 } });
             var vm = NewViewModel();
-            var customer = new Customer() { CustomerNumber = 500, Name = "Acme", CreditLimit = 1000, Balance = 900 };
-            vm.SetCustomer("500", customer, null);
+            vm.Ticket.CustomerNumber = 500;
             var updates = 0;
             vm.ValidationResultUpdated += (s, e) => updates++;
+            Func<ValidationResultItem> check = () => {
+                var customer = m_session.Customers.FindCustomer("500", true);
+                m_session.Service.GetCustomerCreditInfo(customer);
+                return vm.Validated().ValidationResultForCompleting.FindByFieldName("CreditLimit");
+            };
 
-            vm.Validate();
-            Assert.Null(vm.ValidationResultForCompleting.FindByFieldName("CreditLimit"));
+            Assert.Null(check());
             vm.Ticket.TotalChargeExcTax = 100;
             vm.Ticket.Tax = 10;
-            vm.Validate();
-            Assert.Equal(ValidationResultType.Warning, vm.ValidationResultForCompleting.FindByFieldName("CreditLimit").ResultType);
-            customer.Balance = 1001;
-            vm.Validate();
-            Assert.Equal(ValidationResultType.Error, vm.ValidationResultForCompleting.FindByFieldName("CreditLimit").ResultType);
-            customer.CreditLimit = 0;
-            vm.Validate();
-            Assert.Null(vm.ValidationResultForCompleting.FindByFieldName("CreditLimit"));
-            Assert.Equal(4, updates);
+            Assert.Equal(ValidationResultType.Warning, check().ResultType);
+            SessionTests.WriteServerData(new List<Customer>() { new Customer() { CustomerNumber = 500, CreditLimit = 1000, Balance = 1001 } });
+            Assert.Equal(ValidationResultType.Error, check().ResultType);
+            SessionTests.WriteServerData(new List<Customer>() { new Customer() { CustomerNumber = 500, Balance = 1001 } });
+            Assert.Null(check());
+            vm.Ticket.CustomerNumber = 501;
+            Assert.Null(vm.Validated().ValidationResultForCompleting.FindByFieldName("CreditLimit"));
+            Assert.Equal(5, updates);
         }
 
         [Fact]
