@@ -17,9 +17,10 @@ namespace WeighbridgeModule
         }
 
         /// <summary>
-        /// The customer that the last lookup gave, which the editor then fills with credit info.
+        /// The customer that the last lookup gave, or that the view model last set on the ticket,
+        /// which the editor then fills with credit info.
         /// </summary>
-        public Customer LastFound { get; private set; }
+        public Customer LastFound { get; set; }
 
         /// <summary>
         /// The COD numbers give the built-in COD customer; with onServer the server's answer is
@@ -31,7 +32,10 @@ namespace WeighbridgeModule
             return LastFound;
         }
 
-        Customer Find(string customerNumberText, bool onServer)
+        /// <summary>
+        /// The lookup alone, which leaves LastFound as it is.
+        /// </summary>
+        public Customer Find(string customerNumberText, bool onServer)
         {
             decimal number;
             if (!decimal.TryParse(customerNumberText, out number))

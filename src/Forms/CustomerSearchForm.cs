@@ -49,7 +49,7 @@ namespace WeighbridgeModule
         {
             var search = txtSearch.Text.Trim();
             var current = listCustomers.SelectedIndex >= 0 ? m_customers[listCustomers.SelectedIndex].CustomerNumber : InitCustomerNumber;
-            m_customers = new List<Customer>() { Session.Customers.FindCustomer(Customer.CODCustomerNumber.ToString(), false) };
+            m_customers = new List<Customer>() { Session.Customers.Find(Customer.CODCustomerNumber.ToString(), false) };
             m_customers.AddRange(SQLiteDb.Conn.Table<Customer>().ToList().Where(x => search.Length == 0
                 || Customer.FormatCustomerNumber(x.CustomerNumber).StartsWith(search)
                 || (x.Name ?? "").IndexOf(search, StringComparison.InvariantCultureIgnoreCase) >= 0).OrderBy(x => x.CustomerNumber));

@@ -155,6 +155,7 @@ namespace WeighbridgeModule.ViewModel
             Ticket.CustomerName = customer?.Name;
             Ticket.CustomerClass = customer?.Class;
             Ticket.CustomerAddress = customer?.GetFormattedAddress();
+            Session.Customers.LastFound = customer;
 
             if (price != null)
             {
@@ -239,8 +240,9 @@ namespace WeighbridgeModule.ViewModel
 
         /// <summary>
         /// Prices the ticket with the customer's price, else its class's, else the generic one,
-        /// and charges its net weight (or one unit, for a unit that is not a weight). A completed
-        /// or void ticket keeps its charge unless forced.
+        /// and charges its net weight in its unit, or in the price's when it has none (or one unit,
+        /// for a unit that is not a weight). A completed or void ticket keeps its charge unless
+        /// forced.
         /// </summary>
         public async Task RecalculateTotalChargeAsync(bool force)
         {
@@ -250,9 +252,10 @@ namespace WeighbridgeModule.ViewModel
                 ?? BillingRepository.GetBillingInfo(Ticket, BillingInfoSource.CustomerClass)
                 ?? BillingRepository.GetBillingInfo(Ticket, BillingInfoSource.Generic));
 
-            var unit = Ticket.GetBillingUnitForWeight();
+            var billingUnit = string.IsNullOrEmpty(Ticket.BillingUnit) ? price?.BillingUnit : Ticket.BillingUnit;
+            var unit = string.Equals(billingUnit, "T", StringComparison.InvariantCultureIgnoreCase) ? WeightUnit.Tonne : WeightUnit.Kg;
             decimal quantity = 1;
-            if (new[] { "T", "KG" }.Contains((Ticket.BillingUnit ?? "").ToUpperInvariant()))
+            if (new[] { "T", "KG" }.Contains((billingUnit ?? "").ToUpperInvariant()))
             {
                 quantity = 0;
                 for (var t = Ticket; t != null; t = t.TrailerTicket)
@@ -284,7 +287,7 @@ namespace WeighbridgeModule.ViewModel
             if (SourceDestinationMandatory && Ticket.HaulerNumber == 0)
                 saving.Add("HaulerNumber", ValidationResultType.Error, "The hauler number is required.");
 
-            // The credit info is fetched into the customer that the editor looked up last.
+            // The credit info is fetched into the customer that the editor looked up or set last.
             var customer = Session.Customers.LastFound;
             if (customer != null && customer.CustomerNumber == Ticket.CustomerNumber && customer.CreditLimit > 0)
             {

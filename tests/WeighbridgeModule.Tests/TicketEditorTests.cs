@@ -58,6 +58,22 @@ namespace WeighbridgeModule.Tests
             }
         }
 
+        /// <summary>
+        /// Answers the dialog of type T that opens next, once it is on screen.
+        /// </summary>
+        static void AnswerDialog<T>(Action<T> answer) where T : Form
+        {
+            var timer = new System.Windows.Forms.Timer() { Interval = 50 };
+            timer.Tick += (s, e) => {
+                var dialog = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible);
+                if (dialog == null)
+                    return;
+                timer.Dispose();
+                answer(dialog);
+            };
+            timer.Start();
+        }
+
         static T Find<T>(Control root, string name) where T : Control
         {
             return (T)root.Controls.Find(name, true).Single();
@@ -142,7 +158,7 @@ namespace WeighbridgeModule.Tests
         }
 
         [Fact]
-        public void CreditLimitLabel_FollowsTheBalance()
+        public void CreditLimitLabel_FollowsTheBalanceOnEveryPathOfTheView()
         {
             var ticket = NewTicket("1", "TRK1");
             ticket.CustomerNumber = 500;
@@ -150,16 +166,31 @@ namespace WeighbridgeModule.Tests
             var form = ShowEditor(ticket);
             Assert.Equal("N/A", Text(form, "labCreditLimit"));
 
-            Func<decimal, string> refresh = balance => {
+            Action<decimal, string> refresh = (balance, expected) => {
                 SessionTests.WriteServerData(new List<Customer>() { new Customer() { CustomerNumber = 500, Name = "Acme", CreditLimit = 1000, Balance = balance } });
                 Find<Button>(form, "btnRefreshCustInfo").PerformClick();
-                Pump(() => false, 800);
-                return Text(form, "labCreditLimit");
+                Pump(() => Text(form, "labCreditLimit") == expected);
+                Assert.Equal(expected, Text(form, "labCreditLimit"));
             };
-            Assert.Equal("Normal", refresh(100));
+            refresh(100, "Normal");
             ticket.TotalChargeExcTax = 200;
-            Assert.Equal("Credit limit will be exceeded", refresh(900));
-            Assert.Equal("Credit limit already exceeded", refresh(1001));
+            refresh(900, "Credit limit will be exceeded");
+            refresh(1001, "Credit limit already exceeded");
+
+            // The customer search dialog, opened and cancelled, changes nothing.
+            refresh(900, "Credit limit will be exceeded");
+            AnswerDialog<CustomerSearchForm>(x => { Find<TextBox>(x, "txtSearch").Text = "5"; Find<Button>(x, "btnCancel").PerformClick(); });
+            Find<Button>(form, "btnEditCustomer").PerformClick();
+            Find<TextBox>(form, "txtPONum").Text = "PO-1";
+            Assert.Equal("Credit limit will be exceeded", Text(form, "labCreditLimit"));
+
+            // A linked booking's customer that the cache doesn't hold is checked too.
+            SessionTests.WriteServerData(new List<Customer>() { new Customer() { CustomerNumber = 621, Name = "Builders", CreditLimit = 300, Balance = 450 } });
+            SessionRepository.SaveBookings(new List<Booking>() { new Booking() { Id = "81.1", TruckNumber = "TRK1", TransDate = new DateTime(2026, 5, 9), TransStatus = "A", CustomerNumber = 621, CustomerName = "Builders" } });
+            AnswerDialog<BookingListForm>(x => { Find<ListBox>(x, "listItems").SelectedIndex = 0; Find<Button>(x, "btnOK").PerformClick(); });
+            Find<Button>(form, "btnShowBookingList").PerformClick();
+            Pump(() => Text(form, "labCreditLimit") == "Credit limit already exceeded");
+            Assert.Equal(new[] { "Builders", "Credit limit already exceeded" }, new[] { Text(form, "labCustName"), Text(form, "labCreditLimit") });
         }
 
         [Fact]

@@ -78,6 +78,9 @@ namespace WeighbridgeModule.Tests
             await vm.RecalculateTotalChargeAsync(false);
             Assert.Equal(new[] { 90m, 9m }, new[] { ticket.TotalChargeExcTax, ticket.Tax });
             Assert.Equal(30m, calculated.UnitPrice);
+            ticket.BillingUnit = null;
+            await vm.RecalculateTotalChargeAsync(false);
+            Assert.Equal(90m, ticket.TotalChargeExcTax);
 
             ticket.Status = TicketStatus.Completed;
             ticket.WeightInKg = 20000;
