@@ -63,7 +63,7 @@ namespace WeighbridgeModule.Tests
             ticket.CustomerClass = "trade";
             Assert.Equal(3m, BillingRepository.GetBillingInfo(ticket, BillingInfoSource.CustomerClass).UnitPrice);
             ticket.CustomerClass = "TRADE";
-            Assert.NotNull(BillingRepository.GetBillingInfo(ticket, BillingInfoSource.CustomerClass));
+            Assert.Equal(2m, BillingRepository.GetBillingInfo(ticket, BillingInfoSource.CustomerClass).UnitPrice);
         }
 
         [Fact]

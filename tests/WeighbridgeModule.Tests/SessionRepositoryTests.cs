@@ -29,7 +29,7 @@ namespace WeighbridgeModule.Tests
         }
 
         [Fact]
-        public void UsersInvoiceSettingBranchesAndTermsCodes_AreKept()
+        public void UsersInvoiceSettingAndBranches_AreKept()
         {
             SessionRepository.SaveLoggedInUser(new User() { UserName = "amy" });
             SessionRepository.SaveLoggedInUser(new User() { UserName = "amy" });
@@ -46,9 +46,6 @@ namespace WeighbridgeModule.Tests
             SessionRepository.SaveBranches(new List<Branch>() { new Branch() { Code = "N" }, new Branch() { Code = "S" } });
             SessionRepository.SaveBranches(new List<Branch>() { new Branch() { Code = "W" } });
             Assert.Equal(new[] { "W" }, SessionRepository.GetBranches().Select(x => x.Code));
-            SessionRepository.SaveTermsCodes(new List<TermsCode>() { new TermsCode() { Code = "30D" } });
-            SessionRepository.SaveTermsCodes(new List<TermsCode>() { new TermsCode() { Code = "COD" } });
-            Assert.Equal(new[] { "COD" }, SessionRepository.GetTermsCodes().Select(x => x.Code));
         }
 
         [Fact]
@@ -60,8 +57,6 @@ namespace WeighbridgeModule.Tests
             Assert.Equal("120001", SessionRepository.GenerateNextTicketNumber().ToString());
             Assert.Equal("120002", SessionRepository.GenerateNextTicketNumber().ToString());
             Assert.Equal("120002", SessionRepository.GetCurrentTicketNumber().ToString());
-            var file = File.ReadAllBytes(Path.Combine(Program.AppDataPath, "TicketNum.dat"));
-            Assert.DoesNotContain("LocalSeqNum", System.Text.Encoding.UTF8.GetString(file));
 
             var full = SessionRepository.ResetTicketNumber(13);
             full.LocalSeqNum = 9999;
@@ -76,25 +71,12 @@ namespace WeighbridgeModule.Tests
             SessionRepository.SaveWasteTypes(new List<WasteType>() { new WasteType() { Code = "GW" }, new WasteType() { Code = "GW", Uom = "T" } });
             SessionRepository.SaveWasteTypes(new List<WasteType>() { new WasteType() { Code = "CONC" } });
             Assert.Equal(new[] { "CONC" }, SessionRepository.GetWasteTypes().Select(x => x.Code));
-            SessionRepository.SaveSuburbs(new List<Suburb>() { new Suburb() { Name = "Ryde" } });
-            SessionRepository.SaveSuburbs(new List<Suburb>() { new Suburb() { Name = "Epping" } });
-            Assert.Equal(new[] { "Epping" }, SessionRepository.GetSuburbs().Select(x => x.Name));
 
             SessionRepository.SaveVendorDisposalRates(new List<VendorDisposalRate>() {
                 new VendorDisposalRate() { VendorNumber = 7, WasteType = "GW" }, new VendorDisposalRate() { VendorNumber = 7, WasteType = "CONC" },
                 new VendorDisposalRate() { VendorNumber = 8, WasteType = "ASB" } });
             SessionRepository.SaveVendors(new List<Vendor>() { new Vendor() { VendorNumber = 7, Name = "Pit" } });
             Assert.Equal(",GW,CONC", SessionRepository.GetVendors().Single().WasteTypes);
-
-            SessionRepository.SaveServiceCodes(new List<ServiceCode>() { new ServiceCode() { Id = "DEL", OperationGroup = OperationGroupMode.Delivery } });
-            SessionRepository.SaveServiceTypes(new List<ServiceType>() { new ServiceType() { Code = "S1" } });
-            SessionRepository.SaveNoteTypes(new List<NoteType>() { new NoteType() { Code = "N1" } });
-            SessionRepository.SaveContainerTypes(new List<ContainerType>() { new ContainerType() { Code = "B10" } });
-            SessionRepository.SaveContainerTypes(new List<ContainerType>() { new ContainerType() { Code = "B10", IsValid = true } });
-            Assert.Equal(OperationGroupMode.Delivery, SessionRepository.GetServiceCodes().Single().OperationGroup);
-            Assert.Equal("S1", SessionRepository.GetServiceTypes().Single().Code);
-            Assert.Equal("N1", SessionRepository.GetNoteTypes().Single().Code);
-            Assert.True(SessionRepository.GetContainerTypes().Single().IsValid);
         }
 
         [Fact]

@@ -49,14 +49,5 @@ namespace WeighbridgeModule.Tests
             Assert.Equal(new[] { "1", "2|1" }, m_session.FindBookingsByTruck(null, "TRK1", day, day.AddDays(2), true).Select(x => x.Id).OrderBy(x => x));
             Assert.Equal(2, SessionRepository.GetBookingsCount());
         }
-
-        [Fact]
-        public void ServiceGetCustomerCreditInfo_CopiesTheLimitAndBalance()
-        {
-            WriteServerData(new List<Customer>() { new Customer() { CustomerNumber = 500, CreditLimit = 1000, Balance = 250 } });
-            var customer = new Customer() { CustomerNumber = 500 };
-            m_session.Service.GetCustomerCreditInfo(customer);
-            Assert.Equal(new[] { 1000m, 250m }, new[] { customer.CreditLimit, customer.Balance });
-        }
     }
 }

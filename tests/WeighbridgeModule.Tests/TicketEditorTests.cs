@@ -44,7 +44,8 @@ namespace WeighbridgeModule.Tests
             var form = new TicketEditorForm(new TicketViewModel(new Session(new BackOfficeService()), ticket));
             m_forms.Add(form);
             form.Show();
-            Pump(() => false, 600);
+            // The view looks up the customer and the truck's bookings as it loads.
+            Pump(() => !Find<PictureBox>(form, "wheelCustomer").Visible && !Text(form, "labBookingInfo").StartsWith("Searching"));
             return form;
         }
 

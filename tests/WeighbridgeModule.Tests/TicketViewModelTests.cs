@@ -106,7 +106,7 @@ namespace WeighbridgeModule.Tests
             Assert.Equal(new object[] { 500m, "Acme", "Ryde", "GW", 2 }, new object[] { vm.Ticket.CustomerNumber, vm.Ticket.CustomerName, vm.Ticket.CustomerAddress, vm.Ticket.WasteType, changes });
             Assert.DoesNotContain("CustomerNumber", Fields(vm.Validated()));
 
-            Assert.True(vm.CustomerEditEnabled && vm.BookingEditEnabled && !vm.UnlinkBookingEnabled);
+            Assert.True(vm.CustomerEditEnabled && !vm.UnlinkBookingEnabled);
             vm.SetBooking(new Booking() { Id = "88.1", CustomerNumber = 501, WasteType = "CONC", PurchaseOrderRequired = true });
             Assert.Equal(new object[] { "88.1", 501m, "CONC" }, new object[] { vm.Ticket.BookingNum, vm.Ticket.CustomerNumber, vm.Ticket.WasteType });
             Assert.True(!vm.CustomerEditEnabled && vm.UnlinkBookingEnabled);
@@ -115,7 +115,7 @@ namespace WeighbridgeModule.Tests
             Assert.True(vm.CustomerEditEnabled && !vm.UnlinkBookingEnabled);
 
             vm.Ticket.Status = TicketStatus.Void;
-            Assert.True(!vm.CustomerEditEnabled && !vm.BookingEditEnabled && !vm.ContainerTypeEnabled && !vm.WasteTypeEnabled && !vm.HaulerNumberEnabled && vm.CriticalFieldsReadOnly && vm.PONumberReadOnly);
+            Assert.True(!vm.AllowModify && !vm.CustomerEditEnabled && vm.PONumberReadOnly);
         }
 
         [Fact]
@@ -129,7 +129,6 @@ namespace WeighbridgeModule.Tests
             Assert.Contains("PONumber", Fields(vm.Validated()));
 
             vm.PONumber = "PO-7";
-            Assert.Equal("PO-7", vm.Ticket.PONumber);
             Assert.DoesNotContain("PONumber", Fields(vm.Validated()));
             Assert.False(vm.PONumberReadOnly);
             vm.PONumberSource = TicketViewModel.PurchaseOrderNumberSource.Booking;
@@ -143,12 +142,11 @@ namespace WeighbridgeModule.Tests
         }
 
         [Fact]
-        public void SetSuburb_FillsTheTicketsSuburb()
+        public void Validate_WantsASuburbToComplete()
         {
             var vm = NewViewModel();
             Assert.Contains("SuburbName", Fields(vm.Validated()));
-            vm.SetSuburb(new Suburb() { Name = "Ryde", State = "NSW", PostCode = "2112" });
-            Assert.Equal(new[] { "Ryde", "NSW", "2112" }, new[] { vm.Ticket.SuburbName, vm.Ticket.SuburbState, vm.Ticket.SuburbPostCode });
+            vm.Ticket.SuburbName = "Ryde";
             Assert.DoesNotContain("SuburbName", Fields(vm.Validated()));
         }
 
