@@ -76,7 +76,9 @@ namespace WeighbridgeModule
             };
         }
 
-        /// <summary>The folder of the cache and the ticket number file.</summary>
+        /// <summary>
+        /// The folder of the cache and the ticket number file.
+        /// </summary>
         public static string AppDataPath { get; set; } =
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WeighbridgeModule");
 

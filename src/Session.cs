@@ -38,10 +38,14 @@ namespace WeighbridgeModule
 
         public List<WasteType> WasteTypesWithPrice { get; private set; } = new List<WasteType>();
 
-        /// <summary>The sub-locations and haulers.</summary>
+        /// <summary>
+        /// The sub-locations and haulers.
+        /// </summary>
         public List<Vendor> Vendors { get; private set; } = new List<Vendor>();
 
-        /// <summary>The code of the default container type, kept in the session cache.</summary>
+        /// <summary>
+        /// The code of the default container type, kept in the session cache.
+        /// </summary>
         public string DefaultContainerTypeId
         {
             get { return SessionRepository.GetGenericInfo<string>("DefaultContainerTypeId"); }

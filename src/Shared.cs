@@ -12,7 +12,9 @@ namespace WeighbridgeModule
             return ex;
         }
 
-        /// <summary>Shows the text, or the fallback when the text is empty.</summary>
+        /// <summary>
+        /// Shows the text, or the fallback when the text is empty.
+        /// </summary>
         public static void SetLabelText(Label label, string text, string fallbackText)
         {
             label.Text = string.IsNullOrEmpty(text) ? fallbackText : text;

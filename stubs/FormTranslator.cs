@@ -6,7 +6,9 @@ namespace RMSLib.AppData
 {
     public static class FormTranslator
     {
-        /// <summary>Translates the texts of the control and its children.</summary>
+        /// <summary>
+        /// Translates the texts of the control and its children.
+        /// </summary>
         public static void Translate(Control root)
         {
         }

@@ -14,7 +14,9 @@ namespace RMSLib.AppData
             Items.Add(new ValidationResultItem(fieldName, resultType, errorMessage));
         }
 
-        /// <summary>The first item about the field, or null.</summary>
+        /// <summary>
+        /// The first item about the field, or null.
+        /// </summary>
         public ValidationResultItem FindByFieldName(string fieldName)
         {
             return Items.FirstOrDefault(x => x.FieldName == fieldName);

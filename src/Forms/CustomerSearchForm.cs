@@ -34,7 +34,9 @@ namespace WeighbridgeModule
 
         public Customer SelectedCustomer { get; private set; }
 
-        /// <summary>The price picked with the customer, or null.</summary>
+        /// <summary>
+        /// The price picked with the customer, or null.
+        /// </summary>
         public BillingInfo SelectedPrice { get; private set; }
 
         protected override void OnLoad(EventArgs e)

@@ -21,7 +21,9 @@ namespace WeighbridgeModule
             m_formLogger.AttachButtonLogging(this);
         }
 
-        /// <summary>Lists the items, the current one selected.</summary>
+        /// <summary>
+        /// Lists the items, the current one selected.
+        /// </summary>
         protected void ShowItems<T>(IEnumerable<T> items, Func<T, string> describe, Func<T, bool> isCurrent)
         {
             listItems.Items.Clear();
@@ -35,7 +37,9 @@ namespace WeighbridgeModule
             }
         }
 
-        /// <summary>The selected item, or null.</summary>
+        /// <summary>
+        /// The selected item, or null.
+        /// </summary>
         protected T GetSelectedItem<T>() where T : class
         {
             return listItems.SelectedIndex < 0 ? null : (T)m_items[listItems.SelectedIndex];

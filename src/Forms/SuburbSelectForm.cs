@@ -16,7 +16,9 @@ namespace WeighbridgeModule
 
         internal Session Session { get; set; }
 
-        /// <summary>The current suburb; after OK, the chosen one, or null.</summary>
+        /// <summary>
+        /// The current suburb; after OK, the chosen one, or null.
+        /// </summary>
         public Suburb SelectedSuburb { get; set; }
 
         protected override void OnLoad(EventArgs e)

@@ -17,7 +17,9 @@ namespace WeighbridgeModule.Helper
             return string.Equals(a?.Trim(), b?.Trim(), StringComparison.InvariantCultureIgnoreCase);
         }
 
-        /// <summary>A blank or zero site number.</summary>
+        /// <summary>
+        /// A blank or zero site number.
+        /// </summary>
         public static bool IsEmpty(string siteNumber)
         {
             decimal value;

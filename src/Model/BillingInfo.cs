@@ -40,10 +40,14 @@ namespace WeighbridgeModule.Model
 
         public decimal QuantityDeliveredPercent { get; set; }
 
-        /// <summary>Price of one billing unit, excluding tax.</summary>
+        /// <summary>
+        /// Price of one billing unit, excluding tax.
+        /// </summary>
         public decimal UnitPrice { get; set; }
 
-        /// <summary>For example 0.1 for 10%.</summary>
+        /// <summary>
+        /// For example 0.1 for 10%.
+        /// </summary>
         public decimal TaxRate { get; set; }
 
         public bool IsWithinDateRange(DateTime date)

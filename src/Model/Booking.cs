@@ -7,13 +7,17 @@ namespace WeighbridgeModule.Model
     {
         string _id;
 
-        /// <summary>Stored with each '.' as '|'.</summary>
+        /// <summary>
+        /// Stored with each '.' as '|'.
+        /// </summary>
         [PrimaryKey]
         public string Id { get { return _id; } set { _id = value?.Replace(".", "|"); } }
 
         public DateTime TransDate { get; set; }
 
-        /// <summary>'V' and 'I' bookings are never listed.</summary>
+        /// <summary>
+        /// 'V' and 'I' bookings are never listed.
+        /// </summary>
         public string TransStatus { get; set; }
 
         public string TruckNumber { get; set; }

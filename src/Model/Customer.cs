@@ -6,7 +6,9 @@ namespace WeighbridgeModule.Model
 {
     public class Customer
     {
-        /// <summary>The numbers 0 and 1 are reserved for COD / walk-in customers.</summary>
+        /// <summary>
+        /// The numbers 0 and 1 are reserved for COD / walk-in customers.
+        /// </summary>
         public const decimal CODCustomerNumber = 0;
 
         [PrimaryKey]
@@ -16,7 +18,9 @@ namespace WeighbridgeModule.Model
 
         public string Class { get; set; }
 
-        /// <summary>The customer belongs to this site's branch.</summary>
+        /// <summary>
+        /// The customer belongs to this site's branch.
+        /// </summary>
         public bool MyBranch { get; set; }
 
         public string AddressLine1 { get; set; }
@@ -31,7 +35,9 @@ namespace WeighbridgeModule.Model
 
         public CustomerStatus Status { get; set; }
 
-        /// <summary>Zero or less means no limit.</summary>
+        /// <summary>
+        /// Zero or less means no limit.
+        /// </summary>
         public decimal CreditLimit { get; set; }
 
         public decimal Balance { get; set; }

@@ -2,7 +2,9 @@ using SQLite;
 
 namespace WeighbridgeModule.Model
 {
-    /// <summary>The site's invoice setting, a single row.</summary>
+    /// <summary>
+    /// The site's invoice setting, a single row.
+    /// </summary>
     public class InvoiceSetting
     {
         [PrimaryKey]

@@ -2,7 +2,9 @@ using SQLite;
 
 namespace WeighbridgeModule.Model
 {
-    /// <summary>A named session value, stored as text.</summary>
+    /// <summary>
+    /// A named session value, stored as text.
+    /// </summary>
     public class SessionInfo
     {
         [PrimaryKey]

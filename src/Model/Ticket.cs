@@ -87,7 +87,9 @@ namespace WeighbridgeModule.Model
 
         public bool Enabled { get; set; } = true;
 
-        /// <summary>First and second weighing, in kg.</summary>
+        /// <summary>
+        /// First and second weighing, in kg.
+        /// </summary>
         public float WeightInKg { get; set; }
 
         public float WeightOutKg { get; set; }
@@ -118,7 +120,9 @@ namespace WeighbridgeModule.Model
         [Ignore]
         public Ticket TrailerTicket { get; private set; }
 
-        /// <summary>The heavier of the two weighings.</summary>
+        /// <summary>
+        /// The heavier of the two weighings.
+        /// </summary>
         [Ignore]
         public Weight WeightGross { get { return new Weight(Math.Max(WeightInKg, WeightOutKg), WeightUnit.Kg); } }
 

@@ -7,10 +7,14 @@ namespace WeighbridgeModule.Model
         [PrimaryKey]
         public string TruckNumber { get; set; }
 
-        /// <summary>The customer the truck is linked to.</summary>
+        /// <summary>
+        /// The customer the truck is linked to.
+        /// </summary>
         public decimal CustomerNumber { get; set; }
 
-        /// <summary>Comma-separated codes of the container types it may carry; empty for any.</summary>
+        /// <summary>
+        /// Comma-separated codes of the container types it may carry; empty for any.
+        /// </summary>
         public string ContainerTypes { get; set; }
     }
 }

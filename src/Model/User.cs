@@ -2,7 +2,9 @@ using SQLite;
 
 namespace WeighbridgeModule.Model
 {
-    /// <summary>A user logged in on this machine.</summary>
+    /// <summary>
+    /// A user logged in on this machine.
+    /// </summary>
     public class User
     {
         [PrimaryKey]

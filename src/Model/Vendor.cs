@@ -2,7 +2,9 @@ using SQLite;
 
 namespace WeighbridgeModule.Model
 {
-    /// <summary>A hauler, or a sub-location of the site (Id is its site-like number).</summary>
+    /// <summary>
+    /// A hauler, or a sub-location of the site (Id is its site-like number).
+    /// </summary>
     public class Vendor
     {
         [PrimaryKey]
@@ -18,7 +20,9 @@ namespace WeighbridgeModule.Model
 
         public bool Active { get; set; }
 
-        /// <summary>Comma-separated codes of the waste types it takes.</summary>
+        /// <summary>
+        /// Comma-separated codes of the waste types it takes.
+        /// </summary>
         public string WasteTypes { get; set; }
     }
 }

@@ -1,6 +1,8 @@
 namespace WeighbridgeModule.Model
 {
-    /// <summary>A waste type that a vendor takes.</summary>
+    /// <summary>
+    /// A waste type that a vendor takes.
+    /// </summary>
     public class VendorDisposalRate
     {
         public decimal VendorNumber { get; set; }

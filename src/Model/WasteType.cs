@@ -21,7 +21,9 @@ namespace WeighbridgeModule.Model
 
         public string SpecialInstructions { get; set; }
 
-        /// <summary>Questions the operator must answer for this waste type, one a line.</summary>
+        /// <summary>
+        /// Questions the operator must answer for this waste type, one a line.
+        /// </summary>
         public string Questions { get; set; }
     }
 }

@@ -7,7 +7,9 @@ namespace WeighbridgeModule.Utils
     {
         static readonly string LogSource = "TaskExtensions";
 
-        /// <summary>Lets the task run on unawaited; a fault is logged.</summary>
+        /// <summary>
+        /// Lets the task run on unawaited; a fault is logged.
+        /// </summary>
         public static void FireAndForget(this Task task)
         {
             task.ContinueWith(t => Logger.Error(LogSource, t.Exception.ToString()), TaskContinuationOptions.OnlyOnFaulted);

@@ -44,7 +44,9 @@ namespace WeighbridgeModule.ViewModel
 
         public ValidationResult ValidationResultForCompleting { get; private set; } = new ValidationResult();
 
-        /// <summary>A completed or void ticket is read-only.</summary>
+        /// <summary>
+        /// A completed or void ticket is read-only.
+        /// </summary>
         public bool AllowModify { get { return !Ticket.HasCompleted && Ticket.Status != TicketStatus.Void; } }
 
         public bool CriticalFieldsReadOnly { get { return !AllowModify; } }
@@ -53,7 +55,9 @@ namespace WeighbridgeModule.ViewModel
 
         public bool UnlinkBookingEnabled { get { return AllowModify && Ticket.LinkedToExistingBooking; } }
 
-        /// <summary>A booking's customer can't be changed.</summary>
+        /// <summary>
+        /// A booking's customer can't be changed.
+        /// </summary>
         public bool CustomerEditEnabled { get { return AllowModify && !Ticket.LinkedToExistingBooking; } }
 
         public bool ContainerTypeEnabled { get { return AllowModify; } }
@@ -64,7 +68,9 @@ namespace WeighbridgeModule.ViewModel
 
         public bool SourceDestinationMandatory { get { return Program.Settings.SourceDestinationMandatory; } }
 
-        /// <summary>The week before the ticket's day, and that day.</summary>
+        /// <summary>
+        /// The week before the ticket's day, and that day.
+        /// </summary>
         public DateTime BookingStartDate { get { return TicketDay.AddDays(-7); } }
 
         public DateTime BookingEndDate { get { return TicketDay.AddDays(1); } }
@@ -77,13 +83,17 @@ namespace WeighbridgeModule.ViewModel
 
         public PurchaseOrderNumberSource PONumberSource { get; set; }
 
-        /// <summary>A PO number that came with the booking can't be changed.</summary>
+        /// <summary>
+        /// A PO number that came with the booking can't be changed.
+        /// </summary>
         public bool PONumberReadOnly
         {
             get { return !AllowModify || (PONumberSource == PurchaseOrderNumberSource.Booking && !string.IsNullOrEmpty(Ticket.PONumber)); }
         }
 
-        /// <summary>The truck is linked to another customer than the ticket's.</summary>
+        /// <summary>
+        /// The truck is linked to another customer than the ticket's.
+        /// </summary>
         public bool LinkedCustomerMismatched
         {
             get { return Truck != null && Truck.CustomerNumber != 0 && Truck.CustomerNumber != Ticket.CustomerNumber; }
@@ -181,7 +191,9 @@ namespace WeighbridgeModule.ViewModel
             Ticket.ContainerType = code;
         }
 
-        /// <summary>Null leaves the ticket as it is.</summary>
+        /// <summary>
+        /// Null leaves the ticket as it is.
+        /// </summary>
         public void UpdateWasteType(WasteType wasteType)
         {
             if (wasteType == null)
@@ -191,7 +203,9 @@ namespace WeighbridgeModule.ViewModel
             Ticket.ServiceFunction = wasteType.ServiceFunction;
         }
 
-        /// <summary>Sets the session's default container type; empty clears it.</summary>
+        /// <summary>
+        /// Sets the session's default container type; empty clears it.
+        /// </summary>
         public void SetDefaultContainerType(string code)
         {
             Session.DefaultContainerTypeId = code;
@@ -220,7 +234,9 @@ namespace WeighbridgeModule.ViewModel
             return Session.Vendors.Where(x => x.Classification == VendorClassification.Hauler).OrderBy(x => x.VendorNumber).ToList();
         }
 
-        /// <summary>-1 clears the sub-location.</summary>
+        /// <summary>
+        /// -1 clears the sub-location.
+        /// </summary>
         public void UpdateSubLocation(int index)
         {
             var subLocations = GetMatchedSubLocations();
