@@ -267,13 +267,17 @@ namespace WeighbridgeModule.Repository
             var trailerTick = ticket.TrailerTicket;
             if (trailerTick != null)
             {
+                // The later slots are cleared first, so a trailer removed from the chain is not
+                // rebuilt on the next load.
+                ticket.WeightGrossTrailer2 = ticket.WeightTareTrailer2 = ticket.WeightGrossTrailer3 = 0f;
+                ticket.WeightTareTrailer3 = ticket.WeightGrossTrailer4 = ticket.WeightTareTrailer4 = 0f;
                 //if trailer not enabled, discard its weights, otherwise save weights in truck ticket
                 ticket.WeightGrossTrailer1 = trailerTick.Enabled ? (trailerTick.WeightGross.ConvertTo(unit).Amount) : 0f;
                 ticket.WeightTareTrailer1 = trailerTick.Enabled ? (trailerTick.WeightTare.ConvertTo(unit).Amount) : 0f;
                 trailerTick = trailerTick.TrailerTicket;
             }
             // Each step moves one link down the chain, so a missing trailer stops every later slot
-            // from being written and those columns keep their previous values.
+            // from being written and those columns stay cleared.
             if (trailerTick != null)
             {
                 ticket.WeightGrossTrailer2 = trailerTick.Enabled ? (trailerTick.WeightGross.ConvertTo(unit).Amount) : 0f;
@@ -378,7 +382,7 @@ namespace WeighbridgeModule.Repository
             // Upper-casing both sides makes the truck and plate match case-insensitive.
             var truckNum = string.IsNullOrEmpty(filter.TruckNumber) ? string.Empty : filter.TruckNumber.ToUpper();
             // Filter by truck number in SQL, instead of loading all tickets and matching in memory.
-            if (filter.ExactMatch)
+            if (filter.ExactMatch && !string.IsNullOrEmpty(filter.TruckNumber))
             {
                 query = query.Where(item => item.TruckNumber.ToUpper() == truckNum || item.TruckPlateNumber.ToUpper() == truckNum);
             }
@@ -389,9 +393,8 @@ namespace WeighbridgeModule.Repository
             // Site-number match is done client-side.
             result = query.ToList().Where(item => SiteNumHelper.IsSame(item.SiteNumber, siteNum)).ToList();
             Logger.Debug(LogSource, $"query.ToList(): {result.Count} items, took {timer.ElapsedMilliseconds} ms");
-            // Reset zeroes and stops the stopwatch, so the next elapsed time logged is always 0
-            // ms.
-            timer.Reset();
+            // Restart zeroes the stopwatch and keeps it running for the next elapsed time logged.
+            timer.Restart();
 
             //Load sync info for masters
             foreach (var ticket in result)
@@ -420,12 +423,10 @@ namespace WeighbridgeModule.Repository
             var timer = new Stopwatch();
             timer.Start();
             Logger.Info(LogSource, $"Saving ticket \"{ticket.TicketNumber}\" (RowVersion={ticket.RowVersion})...");
-            // Trailer weights, photos and logs are written before the collision and version
-            // checks, so they are saved even if the ticket row itself is skipped.
+            // Trailer weights are flattened into the ticket before the collision and version
+            // checks; photos and logs are written only with the ticket row, further down.
             ticket.UpdateTimeForDisplayUtc = DateTime.UtcNow;
             SaveTicketTrailerWeights(ticket);
-            SaveTicketPhotos(ticket);
-            SaveTicketLogs(ticket);
 
             var existingTicket = GetTicketWithSyncStatus(ticket.TicketNumber);
             if (existingTicket != null)
@@ -466,6 +467,8 @@ namespace WeighbridgeModule.Repository
                 SQLiteDb.Conn.InsertOrReplace(ticket);
                 RefreshRowVersion(ticket);
             }
+            SaveTicketPhotos(ticket);
+            SaveTicketLogs(ticket);
             Logger.Debug(LogSource, $"Ticket \"{ticket.TicketNumber}\" saved, took {timer.ElapsedMilliseconds} ms.\n");
         }
 
@@ -494,7 +497,6 @@ namespace WeighbridgeModule.Repository
                     {
                         Logger.Info(LogSource, $"Uploaded ticket has an existing record: {existingTicket}");
                         existingTicket.CompletedStatusConfirmedTimeUTC = ticket.CompletedStatusConfirmedTimeUTC;
-                        SQLiteDb.Conn.Update(existingTicket);
 
                         // A local edit newer than the one that was uploaded keeps its sync state,
                         // so it will be uploaded again.
@@ -505,11 +507,13 @@ namespace WeighbridgeModule.Repository
                         else
                         {
                             Logger.Info(LogSource, $"Existing ticket's sync status is overwritten: \"{existingTicket.Sync}\" -> \"{ticket.Sync}\".");
-                            // SaveSyncInfo also sets SyncInfoId and SyncStatus on the incoming
-                            // ticket, but that ticket's row is not written here; the existing row
-                            // was already updated above.
+                            // SaveSyncInfo sets SyncInfoId and SyncStatus on the incoming ticket,
+                            // whose row is not written here; the stored row takes them instead.
                             SaveSyncInfo(ticket);
+                            existingTicket.SyncInfoId = ticket.SyncInfoId;
+                            existingTicket.SyncStatus = ticket.SyncStatus;
                         }
+                        SQLiteDb.Conn.Update(existingTicket);
                     }
                     else
                     {
@@ -701,14 +705,15 @@ namespace WeighbridgeModule.Repository
                 }
             }, "SaveAndMergeDownloadedTickets");
             Logger.Info(LogSource, $"Save {result.Count} downloaded tickets to db took {timer.ElapsedMilliseconds} ms");
-            timer.Reset();
+            timer.Restart();
 
             var modified = new List<Ticket>();
             foreach (var item in map)
             {
                 // The master must be in the same download batch; a master known only locally does
-                // not get its totals updated.
-                var master = downloaded.Find(x => x.TicketNumber == item.Key);
+                // not get its totals updated. The copy kept in result is updated, which is the local
+                // one where the local ticket was kept.
+                var master = result.Find(x => x.TicketNumber == item.Key);
                 if (master == null)
                 {
                     Logger.Warn(LogSource, $"Failed to update master ticket's ({item.Key}) grand total charge: not found in download list.");
@@ -728,8 +733,7 @@ namespace WeighbridgeModule.Repository
                 // Round each sum once.
                 master.SubTicketsTax = BillingInfo.RoundMoney(subTax, 4);
                 master.SubTicketsTotalChargeExcTax = BillingInfo.RoundMoney(subTotal, 4);
-                // Changes the master object held in the downloaded list and in result, so callers
-                // see the new totals.
+                // Changes the master object held in result, so callers see the new totals.
                 modified.Add(master); // Also affects the caller's variable, because its just a reference.
                 Logger.Info(LogSource, $"      Master ticket {master.TicketNumber}: SubTicketsTotalChargeExcTax={master.SubTicketsTotalChargeExcTax:c}, SubTicketsTax={master.SubTicketsTax:c}");
             }

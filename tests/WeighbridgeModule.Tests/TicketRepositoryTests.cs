@@ -61,9 +61,11 @@ namespace WeighbridgeModule.Tests
             TicketRepository.SaveTickets(new[] { NewTicket("1001"), Modified("1002", "1001") });
             var sub = Modified("1001", "999");
             sub.PONumber = "X";
+            sub.AppendLog(LogType.Info, "Sub of 999");
             TicketRepository.SaveTicket(sub);
             TicketRepository.AddTicket(sub);
             Assert.Null(TicketRepository.LoadTicketDetail("1001").PONumber);
+            Assert.Empty(TicketRepository.LoadTicketDetail("1001").Logs);
 
             var again = NewTicket("1001");
             again.PONumber = "Y";
@@ -150,6 +152,13 @@ namespace WeighbridgeModule.Tests
             Assert.Equal(0f, disabled.WeightGross.Amount);
             Assert.Equal(0f, disabled.WeightGrossTrailer1);
             Assert.Equal(3f, disabled.WeightGrossTrailer2);
+
+            // A chain cut after its first trailer leaves no second trailer behind.
+            disabled.CreateTrailerTicket(4f, 1f, WeightUnit.Tonne);
+            TicketRepository.SaveTicket(disabled);
+            var cut = TicketRepository.LoadTicketDetail("1001");
+            Assert.Equal(new[] { 4f, 0f }, new[] { cut.WeightGrossTrailer1, cut.WeightGrossTrailer2 });
+            Assert.False(cut.TrailerTicket.TrailerTicket.Enabled);
         }
 
         [Fact]
@@ -198,6 +207,7 @@ namespace WeighbridgeModule.Tests
 
             Assert.Equal(SyncStatus.LocalModified, TicketRepository.LoadTicketDetail("1").Sync.Status);
             Assert.Equal(SyncStatus.Synced, TicketRepository.LoadTicketDetail("2").Sync.Status);
+            Assert.Equal(SyncStatus.Synced, SQLiteDb.Conn.Find<Ticket>("2").SyncStatus);
             Assert.Equal(new DateTime(2026, 5, 10), TicketRepository.LoadTicketDetail("1").CompletedStatusConfirmedTimeUTC);
             Assert.Equal(SyncStatus.Synced, TicketRepository.LoadTicketDetail("3").SyncStatus);
         }
@@ -237,16 +247,20 @@ namespace WeighbridgeModule.Tests
             sub2.MasterTicketNumber = "4";
             sub2.TotalChargeExcTax = 2.5m;
             sub2.Tax = 0.25m;
-            fromServer.AddRange(new[] { sub1, sub2 });
+            var localsSub = download("21");
+            localsSub.MasterTicketNumber = "2";
+            localsSub.TotalChargeExcTax = 5m;
+            fromServer.AddRange(new[] { sub1, sub2, localsSub });
 
             var result = TicketRepository.SaveAndMergeDownloadedTickets(fromServer);
 
-            Assert.Equal(new[] { "1", "2", "3", "4", "41", "42" }, result.Select(x => x.TicketNumber).OrderBy(x => x));
+            Assert.Equal(new[] { "1", "2", "21", "3", "4", "41", "42" }, result.Select(x => x.TicketNumber).OrderBy(x => x));
             var fixedTicket = TicketRepository.LoadTicketDetail("1");
             Assert.Equal("S1", fixedTicket.IdFromServer);
             Assert.Equal(SyncStatus.LocalModified, fixedTicket.SyncStatus);
             Assert.Contains("S1", fixedTicket.Logs.Single().Message);
-            Assert.Equal("LOCAL", TicketRepository.LoadTicketDetail("2").PONumber);
+            var localMaster = TicketRepository.LoadTicketDetail("2");
+            Assert.Equal(new object[] { "LOCAL", SyncStatus.LocalModified, 5m }, new object[] { localMaster.PONumber, localMaster.SyncStatus, localMaster.SubTicketsTotalChargeExcTax });
             var merged = TicketRepository.LoadTicketDetail("3");
             Assert.Equal(new object[] { "S3", "Acme", "PLATE", "1001" }, new object[] { merged.IdFromServer, merged.CustomerName, merged.TruckPlateNumber, merged.SubLocationId });
             var master = TicketRepository.LoadTicketDetail("4");
