@@ -444,7 +444,8 @@ namespace WeighbridgeModule.TicketEditorViews
             btnContainerType.Enabled = vm.ContainerTypeEnabled;
             btnWasteType.Enabled = vm.WasteTypeEnabled;
             comboSubLocation.Enabled = vm.AllowModify;
-            comboHaulerNumber.Enabled = vm.HaulerNumberEnabled;
+            // Sub-tickets never allow the hauler to be changed, as in RefreshHaulerNumList.
+            comboHaulerNumber.Enabled = vm.HaulerNumberEnabled && !vm.Ticket.IsSubTicket;
         }
 
         #region sync ui data and actual data
@@ -552,17 +553,19 @@ namespace WeighbridgeModule.TicketEditorViews
             if (String.IsNullOrEmpty(selectedWasteType.SpecialInstructions)
                 && allQuestions.Count == 0) { return; }
             if (Question.AllQuestionsAnswered(allQuestions) && !forceShow) { return; }
-            var form = new WasteTypeAlertForm() {
+            using (var form = new WasteTypeAlertForm() {
                 Title = string.Format(FormTranslator.T("Waste type \"{0}\" has special instructions or questions:", this), selectedWasteType.Description),
                 Message = selectedWasteType.SpecialInstructions,
                 Questions = allQuestions
-            };
-            if (form.ShowDialog(this) == DialogResult.OK)
+            })
             {
-                // Answers are saved only when the dialog returns OK; cancelling leaves the earlier
-                // answers on the ticket.
-                ViewModel.Ticket.WasteTypeQuestionsAnswers = Question.ConcateQuestionsAnswers(allQuestions);
-                ViewModel.Validate();
+                if (form.ShowDialog(this) == DialogResult.OK)
+                {
+                    // Answers are saved only when the dialog returns OK; cancelling leaves the
+                    // earlier answers on the ticket.
+                    ViewModel.Ticket.WasteTypeQuestionsAnswers = Question.ConcateQuestionsAnswers(allQuestions);
+                    ViewModel.Validate();
+                }
             }
         }
 

@@ -232,6 +232,13 @@ namespace WeighbridgeModule.Tests
             subLocations.SelectedIndex = 0;
             haulers.SelectedIndex = 0;
             Assert.Equal(new object[] { "1001", 9m }, new object[] { ticket.SubLocationId, ticket.HaulerNumber });
+            Assert.True(haulers.Enabled);
+
+            // A sub-ticket's hauler can't be changed.
+            var sub = NewTicket("2", "TRK1");
+            sub.MasterTicketNumber = "1";
+            sub.Status = TicketStatus.InProgress;
+            Assert.False(Find<ComboBox>(ShowEditor(sub), "comboHaulerNumber").Enabled);
         }
 
         [Fact]
