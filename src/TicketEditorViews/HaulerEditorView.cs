@@ -88,10 +88,10 @@ namespace WeighbridgeModule.TicketEditorViews
         {
             ViewModel.Session.LoadContainerTypes(false);
             var truck = ViewModel.Truck;
-            var containterTypeLimitation = new string[0];
+            var containerTypeLimitation = new string[0];
             if (truck != null && !string.IsNullOrEmpty(truck.ContainerTypes))
             {
-                containterTypeLimitation = truck.ContainerTypes.Split(new[] { ',' }, 
+                containerTypeLimitation = truck.ContainerTypes.Split(new[] { ',' }, 
                     StringSplitOptions.RemoveEmptyEntries);
             }
             var currentValue = ViewModel.Ticket.ContainerType;
@@ -100,12 +100,12 @@ namespace WeighbridgeModule.TicketEditorViews
             // default of "C" leaves it blank, so the button shows "Invalid Container Type".
             if (string.IsNullOrEmpty(currentValue))
             {
-                if (containterTypeLimitation.Length == 1)
+                if (containerTypeLimitation.Length == 1)
                 {
-                    currentValue = containterTypeLimitation[0];
+                    currentValue = containerTypeLimitation[0];
                 }
-                else if (containterTypeLimitation.Length == 0
-                    || containterTypeLimitation.Contains(ViewModel.Session.DefaultContainerTypeId))
+                else if (containerTypeLimitation.Length == 0
+                    || containerTypeLimitation.Contains(ViewModel.Session.DefaultContainerTypeId))
                 {
                     currentValue = ViewModel.Session.DefaultContainerTypeId;
                 }
@@ -203,23 +203,23 @@ namespace WeighbridgeModule.TicketEditorViews
 
             //vendor comboboxes
 
-            int stockMatchedIndex = -1;
+            int selectedIndex = -1;
             var subLocations = this.ViewModel.GetMatchedSubLocations();
-            for (int t = 0; t < subLocations.Count; t++)
+            for (int i = 0; i < subLocations.Count; i++)
             {
-                var vendor = subLocations[t];
-                string str = string.Empty;
+                var vendor = subLocations[i];
+                string displayText = string.Empty;
                 if (vendor.Classification == VendorClassification.TipSite)
                 {
-                    str = "Not specified";
+                    displayText = "Not specified";
                 }
                 else if (string.IsNullOrEmpty(vendor.Id))
                 {
-                    str = vendor.Name;
+                    displayText = vendor.Name;
                 }
                 else
                 {
-                    str = string.Format("{0} - {1}", vendor.Id, vendor.Name);
+                    displayText = string.Format("{0} - {1}", vendor.Id, vendor.Name);
                 }
 
                 // Stock rows are matched by vendor id. Usage percentage is shown only for inbound
@@ -231,29 +231,29 @@ namespace WeighbridgeModule.TicketEditorViews
                     if (ViewModel.Ticket.ServiceFunction == TicketServiceFunction.In || ViewModel.Ticket.ServiceFunction == TicketServiceFunction.Unspecified)
                     {
                         if (stock.Capacity > 0 && stock.Stock >= 0)
-                            str += string.Format(FormTranslator.T(" [{0:N1}% used, stock: {1} of {2} {3}]", this), stock.UsedPercentage, stock.Stock, stock.Capacity, stock.Uom);
+                            displayText += string.Format(FormTranslator.T(" [{0:N1}% used, stock: {1} of {2} {3}]", this), stock.UsedPercentage, stock.Stock, stock.Capacity, stock.Uom);
                         else
-                            str += string.Format(FormTranslator.T(" [Stock: {0} {1}]", this), stock.Stock , stock.Uom);
+                            displayText += string.Format(FormTranslator.T(" [Stock: {0} {1}]", this), stock.Stock , stock.Uom);
                     }
                     else
-                        str += string.Format(FormTranslator.T(" [Stock: {0} {1}]", this), stock.Stock, stock.Uom);
+                        displayText += string.Format(FormTranslator.T(" [Stock: {0} {1}]", this), stock.Stock, stock.Uom);
                 }
                 else
                 {
-                    str += " [Stock Unknown]";
+                    displayText += " [Stock Unknown]";
                 }
 
-                comboSubLocation.Items.Add(str);
+                comboSubLocation.Items.Add(displayText);
                 if (vendor.Id.IsSame(currentValue))
                 {
-                    stockMatchedIndex = t;
+                    selectedIndex = i;
                 }
             }
             // When the ticket's sub-location is missing from the list, the first entry is
             // selected, and that selection is saved to the ticket through the change handler.
-            if (stockMatchedIndex >= 0)
+            if (selectedIndex >= 0)
             {
-                comboSubLocation.SelectedIndex = stockMatchedIndex;
+                comboSubLocation.SelectedIndex = selectedIndex;
             }
             else
             {
@@ -286,14 +286,14 @@ namespace WeighbridgeModule.TicketEditorViews
             //note that the tag isn't being used, but if we need it this is where it is saved
             ResetComboBox(comboHaulerNumber, pictureBox3, currentValue.ToString());
 
-            var mathcedHaulers = this.ViewModel.GetMatchedHaulers();
-            var isSourceDestinationMandatoryCompleted =
+            var matchedHaulers = this.ViewModel.GetMatchedHaulers();
+            var isSourceDestinationMandatoryNotCompleted =
                 this.ViewModel.SourceDestinationMandatory && 
                 !this.ViewModel.Ticket.HasCompleted;
             var displayItems = new List<string>();
             var selectedIndex = -1;
-            for (int j = 0; j < mathcedHaulers.Count; j++) {
-                var value = mathcedHaulers[j];
+            for (int j = 0; j < matchedHaulers.Count; j++) {
+                var value = matchedHaulers[j];
                 var eaPermit = String.IsNullOrWhiteSpace(value.EaPermitNumber) ? string.Empty : $" [EA: {value.EaPermitNumber.Trim()}]";
                 displayItems.Add($"{value.VendorNumber:0.###} - {(value.Active ? string.Empty : "(Inactivated) ")}{value.Name}{eaPermit}");
                 if (value.VendorNumber == currentValue) {
@@ -305,11 +305,11 @@ namespace WeighbridgeModule.TicketEditorViews
             // nothing is selected, so validation flags the field. In every other case the stored
             // number is kept visible as an extra "Invalid Hauler" entry at the end of the list.
             if (selectedIndex < 0) {
-                if (isSourceDestinationMandatoryCompleted) {
-                    selectedIndex = mathcedHaulers.Count == 1 ? 0 : -1;
+                if (isSourceDestinationMandatoryNotCompleted) {
+                    selectedIndex = matchedHaulers.Count == 1 ? 0 : -1;
                 }
                 else {
-                    if (mathcedHaulers.Count > 0) {
+                    if (matchedHaulers.Count > 0) {
                         // This entry sits after all matched haulers, so its index is not a
                         // position in GetMatchedHaulers; UpdateHaulerNumber receives it as an
                         // ordinary index.
@@ -389,10 +389,9 @@ namespace WeighbridgeModule.TicketEditorViews
             }
             else if (!String.IsNullOrEmpty(ViewModel.Ticket.WasteType))
             {
-                var wasteType = m_currentWasteType;
-                if (wasteType != null)
+                if (m_currentWasteType != null)
                 {
-                    var questions = Question.GetQuestions(ViewModel.Session, wasteType, ViewModel.Ticket);
+                    var questions = Question.GetQuestions(ViewModel.Session, m_currentWasteType, ViewModel.Ticket);
                     // Unanswered questions show an error icon, answered questions a warning icon,
                     // and instructions alone a warning icon; with none of these the icon is
                     // hidden.
@@ -408,7 +407,7 @@ namespace WeighbridgeModule.TicketEditorViews
                     }
                     else
                     {
-                        imgWasteTypeStatus.Visible = !String.IsNullOrEmpty(wasteType.SpecialInstructions);
+                        imgWasteTypeStatus.Visible = !String.IsNullOrEmpty(m_currentWasteType.SpecialInstructions);
                         imgWasteTypeStatus.Image = Resources.CommonWarn;
                     }
                 }
@@ -440,12 +439,11 @@ namespace WeighbridgeModule.TicketEditorViews
 
         public void UpdateAmendableFields()
         {
-            var vm = ViewModel;
-            btnContainerType.Enabled = vm.ContainerTypeEnabled;
-            btnWasteType.Enabled = vm.WasteTypeEnabled;
-            comboSubLocation.Enabled = vm.AllowModify;
+            btnContainerType.Enabled = ViewModel.ContainerTypeEnabled;
+            btnWasteType.Enabled = ViewModel.WasteTypeEnabled;
+            comboSubLocation.Enabled = ViewModel.AllowModify;
             // Sub-tickets never allow the hauler to be changed, as in RefreshHaulerNumList.
-            comboHaulerNumber.Enabled = vm.HaulerNumberEnabled && !vm.Ticket.IsSubTicket;
+            comboHaulerNumber.Enabled = ViewModel.HaulerNumberEnabled && !ViewModel.Ticket.IsSubTicket;
         }
 
         #region sync ui data and actual data
@@ -535,7 +533,7 @@ namespace WeighbridgeModule.TicketEditorViews
             ShowWasteTypeSpecialInstructions();
         }
 
-        private void pictureBox2_Click(object sender, EventArgs e)
+        private void imgWasteTypeStatus_Click(object sender, EventArgs e)
         {
             ShowWasteTypeSpecialInstructions(true);
         }
@@ -548,14 +546,13 @@ namespace WeighbridgeModule.TicketEditorViews
         public void ShowWasteTypeSpecialInstructions(bool forceShow = false)
         {
             if (m_currentWasteType == null) { return; }
-            var selectedWasteType = m_currentWasteType;
-            var allQuestions = Question.GetQuestions(ViewModel.Session, selectedWasteType, ViewModel.Ticket);
-            if (String.IsNullOrEmpty(selectedWasteType.SpecialInstructions)
+            var allQuestions = Question.GetQuestions(ViewModel.Session, m_currentWasteType, ViewModel.Ticket);
+            if (String.IsNullOrEmpty(m_currentWasteType.SpecialInstructions)
                 && allQuestions.Count == 0) { return; }
             if (Question.AllQuestionsAnswered(allQuestions) && !forceShow) { return; }
             using (var form = new WasteTypeAlertForm() {
-                Title = string.Format(FormTranslator.T("Waste type \"{0}\" has special instructions or questions:", this), selectedWasteType.Description),
-                Message = selectedWasteType.SpecialInstructions,
+                Title = string.Format(FormTranslator.T("Waste type \"{0}\" has special instructions or questions:", this), m_currentWasteType.Description),
+                Message = m_currentWasteType.SpecialInstructions,
                 Questions = allQuestions
             })
             {
@@ -770,7 +767,7 @@ namespace WeighbridgeModule.TicketEditorViews
             this.imgWasteTypeStatus.SizeMode = PictureBoxSizeMode.CenterImage;
             this.imgWasteTypeStatus.TabIndex = 46;
             this.imgWasteTypeStatus.TabStop = false;
-            this.imgWasteTypeStatus.Click += new EventHandler(this.pictureBox2_Click);
+            this.imgWasteTypeStatus.Click += new EventHandler(this.imgWasteTypeStatus_Click);
             // 
             // pictureBox3
             // 
