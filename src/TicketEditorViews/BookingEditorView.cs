@@ -110,11 +110,11 @@ namespace WeighbridgeModule.TicketEditorViews
             else
                 labCustName.BackColor = SystemColors.Control;
 
-            // This is kept in a field so that UpdateCreditLimt and the label click handler share
+            // This is kept in a field so that UpdateCreditLimit and the label click handler share
             // the same result.
             m_creditLimitError = result.FindByFieldName("CreditLimit");
 
-            UpdateCreditLimt();
+            UpdateCreditLimit();
 
             if (result.FindByFieldName("SuburbName") != null)
             {
@@ -130,12 +130,11 @@ namespace WeighbridgeModule.TicketEditorViews
 
         public void UpdateAmendableFields()
         {
-            TicketViewModel viewModel = this.ViewModel;
-            txtBookingNum.Enabled = viewModel.BookingEditEnabled;
-            btnUnlinkBooking.Enabled = viewModel.UnlinkBookingEnabled;
-            btnShowBookingList.Enabled = viewModel.BookingEditEnabled;
+            txtBookingNum.Enabled = this.ViewModel.BookingEditEnabled;
+            btnUnlinkBooking.Enabled = this.ViewModel.UnlinkBookingEnabled;
+            btnShowBookingList.Enabled = this.ViewModel.BookingEditEnabled;
 
-            btnEditCustomer.Enabled = viewModel.CustomerEditEnabled;
+            btnEditCustomer.Enabled = this.ViewModel.CustomerEditEnabled;
         }
 
         public void RefreshView()
@@ -155,7 +154,7 @@ namespace WeighbridgeModule.TicketEditorViews
 
             UpdateSuburb();
 
-            UpdateCreditLimt();
+            UpdateCreditLimit();
             UpdatePONum();
 
             txtAltRef1.Text = ticket.AltRef1?.Trim();
@@ -320,9 +319,7 @@ namespace WeighbridgeModule.TicketEditorViews
         /// </summary>
         async void UseCustomer(BillingInfo price = null)
         {
-            Customer customer = m_customer;
-
-            this.ViewModel.SetCustomer(labCustomerNumber.Text, customer, price);
+            this.ViewModel.SetCustomer(labCustomerNumber.Text, m_customer, price);
             this.RefreshView();
             UpdatePONum();
 
@@ -365,10 +362,8 @@ namespace WeighbridgeModule.TicketEditorViews
             this.ViewModel.Validate();
         }
 
-        void UpdateCreditLimt()
+        void UpdateCreditLimit()
         {
-            Customer customer = m_customer;
-
             labCreditLimit.Visible = true;
             labCreditLimit.ForeColor = SystemColors.ControlText;
             labCreditLimit.BackColor = SystemColors.Control;
@@ -376,7 +371,7 @@ namespace WeighbridgeModule.TicketEditorViews
 
             // A limit of zero or less shows "N/A", even when a credit-limit result exists. Such
             // customers never show the warning colours.
-            if (customer == null || customer.CreditLimit <= 0)
+            if (m_customer == null || m_customer.CreditLimit <= 0)
             {
                 labCreditLimit.Text = "N/A";
                 return;
@@ -452,13 +447,12 @@ namespace WeighbridgeModule.TicketEditorViews
 
         void UseCustomerSuburb()
         {
-            Customer customer = m_customer;
-            if (customer != null && !Customer.IsCODCustomer(customer))
+            if (m_customer != null && !Customer.IsCODCustomer(m_customer))
             {
                 var suburb = new Suburb();
-                suburb.Name = customer.City;
-                suburb.State = customer.State;
-                suburb.PostCode = customer.PostalCode;
+                suburb.Name = m_customer.City;
+                suburb.State = m_customer.State;
+                suburb.PostCode = m_customer.PostalCode;
                 this.ViewModel.SetSuburb(suburb);
                 UpdateSuburb();
             }
@@ -580,8 +574,7 @@ namespace WeighbridgeModule.TicketEditorViews
                 if (form.ShowDialog(this) == DialogResult.OK &&
                     form.SelectedSuburb != null)
                 {
-                    var suburb = form.SelectedSuburb;
-                    this.ViewModel.SetSuburb(suburb);
+                    this.ViewModel.SetSuburb(form.SelectedSuburb);
                     this.ViewModel.Validate();
 
                     RefreshView();
@@ -627,8 +620,7 @@ namespace WeighbridgeModule.TicketEditorViews
             // accepted. Any non-empty text must parse as a decimal, or focus stays in the box.
             txtBookingNum.Text = txtBookingNum.Text.Trim();
 
-            decimal bookingNum;
-            if (!string.IsNullOrEmpty(txtBookingNum.Text) && !decimal.TryParse(txtBookingNum.Text, out bookingNum))
+            if (!string.IsNullOrEmpty(txtBookingNum.Text) && !decimal.TryParse(txtBookingNum.Text, out _))
             {
                 m_formLogger.ShowMessageBox(this, "Booking number is invalid", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                 e.Cancel = true;
