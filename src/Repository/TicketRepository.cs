@@ -35,19 +35,19 @@ namespace WeighbridgeModule.Repository
         {
             Logger.Info(LogSource, "Reseting the \"Uploading\" tickets status.");
             var syncInfos = SQLiteDb.Conn.Table<SyncInfo>().AsEnumerable();
-            var syncInfos_uploading = new List<SyncInfo>();
+            var uploadingSyncInfos = new List<SyncInfo>();
             foreach (var item in syncInfos)
             {
                 //Fix invalid "in progress" status for new-created & in-progress existing tickets.
                 if (item.InProgress)
                 {
                     item.EndSync();
-                    syncInfos_uploading.Add(item);
+                    uploadingSyncInfos.Add(item);
                     Logger.Info(LogSource, $"Sync #{item.Id}: \"Uploading\" status has been reset.");
                 }
             }
             // Only the reset records are written back, in one transaction.
-            SQLiteDb.Conn.UpdateAll(syncInfos_uploading, runInTransaction: true);
+            SQLiteDb.Conn.UpdateAll(uploadingSyncInfos, runInTransaction: true);
         }
 
         /// <summary>
@@ -218,17 +218,17 @@ namespace WeighbridgeModule.Repository
         public static Ticket GetTicketWithSyncStatus(string ticketNum)
         {
             Logger.Info(LogSource, $"Getting ticket with sync \"{ticketNum}\"");
-            var item = SQLiteDb.Conn.Table<Ticket>().Where(item2 => item2.TicketNumber == ticketNum).FirstOrDefault();
-            if (item == null)
+            var ticket = SQLiteDb.Conn.Table<Ticket>().Where(item => item.TicketNumber == ticketNum).FirstOrDefault();
+            if (ticket == null)
             {
                 Logger.Warn(LogSource, $"Failed to load ticket \"{ticketNum}\".");
             }
             else
             {
-                LoadSyncInfo(item);
-                LoadTrailerTickets(item);
+                LoadSyncInfo(ticket);
+                LoadTrailerTickets(ticket);
             }
-            return item;
+            return ticket;
         }
 
         public static List<Ticket> GetSubTickets(string masterTicketNum)
@@ -327,8 +327,7 @@ namespace WeighbridgeModule.Repository
 
             result.Photos = Repository.PhotoRepository.GetByTicketNumber(result.TicketNumber);
 
-            var qLogs = SQLiteDb.Conn.Table<LogItem>().Where(item => item.TicketNumber == result.TicketNumber);
-            result.Logs = qLogs.ToList();
+            result.Logs = SQLiteDb.Conn.Table<LogItem>().Where(item => item.TicketNumber == result.TicketNumber).ToList();
 
             if (result.CustomerNumber > 0)
             {
