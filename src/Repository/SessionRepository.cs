@@ -163,19 +163,19 @@ namespace WeighbridgeModule.Repository
         /// </summary>
         public static TicketNumber GenerateNextTicketNumber()
         {
-            var ticket = GetCurrentTicketNumber();
+            var ticketNumber = GetCurrentTicketNumber();
 
             // The local counter stops at 9999. After that, the same number is returned again and
             // nothing is saved until ResetTicketNumber runs. A missing file returns null.
-            if (ticket != null && ticket.LocalSeqNum < 9999)
+            if (ticketNumber != null && ticketNumber.LocalSeqNum < 9999)
             {
-                ticket.LocalSeqNum += 1;
-                XmlFileHelper.SaveToXmlEncrypted(TicketNumberFileName, ticket);
+                ticketNumber.LocalSeqNum += 1;
+                XmlFileHelper.SaveToXmlEncrypted(TicketNumberFileName, ticketNumber);
             }
 
-            Logger.Info(LogSource, string.Format("Next Ticket Number is: {0}", ticket == null ? "N/A" : ticket.ToString()));
+            Logger.Info(LogSource, string.Format("Next Ticket Number is: {0}", ticketNumber == null ? "N/A" : ticketNumber.ToString()));
 
-            return ticket;
+            return ticketNumber;
         }
 
         public static TicketNumber ResetTicketNumber(int newUniqueSeqNum)
@@ -320,12 +320,11 @@ namespace WeighbridgeModule.Repository
 
         public static List<Booking> GetBookings(string keywords, string truckNum, DateTime startDate, DateTime endDate, int maxCount = 1000)
         {
-            // Despite the names, these are DateTime ticks, which is how TransDate is compared in
-            // the table.
-            long startTimeMs = startDate.Ticks;
-            long endTimeMs = endDate.Ticks;
+            // DateTime ticks, which is how TransDate is compared in the table.
+            long startTicks = startDate.Ticks;
+            long endTicks = endDate.Ticks;
 
-            string timeConstraint = string.Format("TransDate BETWEEN {0} AND {1}", startTimeMs, endTimeMs);
+            string timeConstraint = string.Format("TransDate BETWEEN {0} AND {1}", startTicks, endTicks);
 
             var args = new List<object>();
 
