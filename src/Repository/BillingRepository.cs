@@ -53,7 +53,7 @@ namespace WeighbridgeModule.Repository
         /// </summary>
         internal static bool PriceSuitsTicket(Ticket ticket, BillingInfo price)
         {
-            bool suitsTicket =
+            return
                 string.Equals(price.WasteType, ticket.WasteType, StringComparison.InvariantCultureIgnoreCase) 
                 && (string.IsNullOrEmpty(price.BillingUnit) || string.IsNullOrEmpty(ticket.BillingUnit) || string.Equals(price.BillingUnit, ticket.BillingUnit, StringComparison.InvariantCultureIgnoreCase))
                 && (string.IsNullOrEmpty(price.ContainerType) || string.IsNullOrEmpty(ticket.ContainerType) || string.Equals(price.ContainerType, ticket.ContainerType, StringComparison.InvariantCultureIgnoreCase))
@@ -61,11 +61,6 @@ namespace WeighbridgeModule.Repository
                 && ( SiteNumHelper.IsSame(price.SiteNumber, ticket.SiteNumber) || SiteNumHelper.IsEmpty(price.SiteNumber) || SiteNumHelper.IsEmpty(ticket.SiteNumber) )
                 && (price.HaulerNumber == ticket.HaulerNumber || price.HaulerNumber == 0 || ticket.HaulerNumber == 0)
                 && price.IsWithinDateRange(ticket.GenerationTime.Value);
-
-            if (!suitsTicket)
-                return false;
-
-            return true;
         }
 
         /// <summary>
@@ -76,12 +71,9 @@ namespace WeighbridgeModule.Repository
         /// </summary>
         public static BillingInfo GetBillingInfo(Ticket ticket, BillingInfoSource type)
         {
-            List<BillingInfo> allPrices;
-            {
-                // Loads every cached price and then filters in memory. The cost grows with the
-                // size of the whole price table.
-                allPrices = GetAllBillingInfo().FindAll(new Predicate<BillingInfo>(delegate (BillingInfo x) { return x.Source == type; }));
-            }
+            // Loads every cached price and then filters in memory. The cost grows with the
+            // size of the whole price table.
+            var allPrices = GetAllBillingInfo().FindAll(x => x.Source == type);
             BillingInfo result = null;
             for (int i = 0; i < allPrices.Count; i++)
             {
