@@ -44,7 +44,7 @@ namespace WeighbridgeModule.Model
 
         public static bool IsCODCustomer(decimal customerNumber)
         {
-            return customerNumber == 0 || customerNumber == 1;
+            return customerNumber == CODCustomerNumber || customerNumber == 1;
         }
 
         public static bool IsCODCustomer(Customer customer)
